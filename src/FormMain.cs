@@ -593,6 +593,11 @@ namespace ModbusNetworkSimulator
                 if (popupForm.ShowDialog() == DialogResult.OK)
                 {
                     this.CreateNewRow(popupForm.SlaveAddressValue, popupForm.PortValue);
+                    // The settings hold one entry per grid row, so the new slave is kept there too.
+                    MBSim.Default.SlaveAddressList.Add(popupForm.SlaveAddressValue.ToString());
+                    MBSim.Default.PortList.Add(popupForm.PortValue.ToString());
+                    MBSim.Default.TimeOutList.Add("0");
+                    MBSim.Default.Save();
                 }
             }
         }
@@ -603,9 +608,11 @@ namespace ModbusNetworkSimulator
 
             if (result == DialogResult.Yes)
             {
-                // Restores the settings to their defaults and empties the grid.
+                // Restores the settings to their defaults and empties the grid and its register
+                // lists.
                 MBSim.Default.Reset();
                 radGridViewSimulator.Rows.Clear();
+                HoldingRegisters.Clear();
             }
         }
 
