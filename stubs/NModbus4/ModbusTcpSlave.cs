@@ -17,7 +17,7 @@ namespace Modbus.Device
 
         private readonly TcpListener listener;
         private readonly List<TcpClient> masters = new List<TcpClient>();
-        private bool disposed;
+        private volatile bool disposed;
 
         private ModbusTcpSlave(byte unitId, TcpListener listener)
         {
