@@ -608,8 +608,7 @@ namespace ModbusNetworkSimulator
 
             if (result == DialogResult.Yes)
             {
-                // Restores the settings to their defaults and empties the grid and its register
-                // lists.
+                // Restores the settings to their defaults and empties the grid.
                 MBSim.Default.Reset();
                 radGridViewSimulator.Rows.Clear();
                 HoldingRegisters.Clear();
