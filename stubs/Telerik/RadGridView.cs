@@ -14,7 +14,6 @@ namespace Telerik.WinControls.UI
 
     public enum GridViewSelectionMode
     {
-        CellSelect = DataGridViewSelectionMode.CellSelect,
         FullRowSelect = DataGridViewSelectionMode.FullRowSelect
     }
 
