@@ -330,9 +330,8 @@ namespace ModbusNetworkSimulator
             }
             catch (System.Exception ex)
             {
-                // Exceptions are only written to the console, so the status log shows no startup
-                // failure.
-                System.Console.WriteLine(ex.Message);
+                // A startup failure, such as a port already in use, is shown in the status list.
+                this.backgroundWorkerExecuteListener.ReportProgress(0, ex.Message);
             }
 
             // Cleanup also runs after a startup failure, such as a port already in use. It
@@ -476,8 +475,14 @@ namespace ModbusNetworkSimulator
                 {
                     object holdingRegisterValue = row.Cells[1].Value; //Cell-0 is the register number (column Header), Cell-1 is values (Column Value)
                     // Row n corresponds to register n + 1. Edits stay in memory only, and the next
-                    // launch refills every list with 1..1000.
-                    HoldingRegisters[slaveIndex][row.Index] = int.Parse(holdingRegisterValue.ToString());
+                    // launch refills every list with 1..1000. A register holds 0 to 65535, so Save
+                    // stops at the first other entry, before the timeout is saved.
+                    if (!ushort.TryParse(Convert.ToString(holdingRegisterValue), out ushort registerValue))
+                    {
+                        MessageBox.Show("Value of the register " + (row.Index + 1) + " should be a number from 0 to 65535");
+                        return;
+                    }
+                    HoldingRegisters[slaveIndex][row.Index] = registerValue;
                 }
             }
 
@@ -608,10 +613,12 @@ namespace ModbusNetworkSimulator
 
             if (result == DialogResult.Yes)
             {
-                // Restores the settings to their defaults and empties the grid.
+                // Restores the settings to their defaults, empties the grid and disables the panel
+                // until an Edit cell is clicked again.
                 MBSim.Default.Reset();
                 radGridViewSimulator.Rows.Clear();
                 HoldingRegisters.Clear();
+                configurationpPanel.Enabled = false;
             }
         }
 
@@ -805,12 +812,14 @@ namespace ModbusNetworkSimulator
             this.registerNumber.HeaderText = "Register Number";
             this.registerNumber.Name = "registerNumber";
             this.registerNumber.ReadOnly = true;
+            this.registerNumber.SortMode = System.Windows.Forms.DataGridViewColumnSortMode.NotSortable;
             this.registerNumber.Width = 60;
             // 
             // registerValues
             // 
             this.registerValues.HeaderText = "Values";
             this.registerValues.Name = "registerValues";
+            this.registerValues.SortMode = System.Windows.Forms.DataGridViewColumnSortMode.NotSortable;
             this.registerValues.Width = 80;
             // 
             // contextMenuStripForHoldingRegisterGrid
@@ -892,7 +901,6 @@ namespace ModbusNetworkSimulator
             // radMenu1
             // 
             this.radMenu1.Items.AddRange(new Telerik.WinControls.RadItem[] {
-            this.radMenuItem1,
             this.radMenuItem1,
             this.radMenuItemAbout,
             this.resetRadMenuButtonItem});

@@ -105,6 +105,8 @@ namespace ModbusNetworkSimulator.Tests
                 ClickEdit(form, 0);
                 var registers = Get<DataGridView>(form, "holdingRegistersDataGrid");
                 registers.CurrentCell = registers[0, 0];
+                // A second header click, too, keeps the registers in their order.
+                Raise(registers, "OnColumnHeaderMouseClick", new DataGridViewCellMouseEventArgs(1, -1, 5, 5, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0)));
                 Raise(registers, "OnColumnHeaderMouseClick", new DataGridViewCellMouseEventArgs(1, -1, 5, 5, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0)));
 
                 Answer("OK", dialog => dialog.Controls.OfType<NumericUpDown>().Single().Value = 65535);
@@ -121,7 +123,8 @@ namespace ModbusNetworkSimulator.Tests
             WithForm(form =>
             {
                 ClickEdit(form, 1);
-                Get<DataGridView>(form, "holdingRegistersDataGrid")[1, 4].Value = 555;
+                var registers = Get<DataGridView>(form, "holdingRegistersDataGrid");
+                registers[1, 4].Value = 555;
                 Get<NumericUpDown>(form, "timeoutNumericUpDown").Value = 8;
                 StrongBox<string> message = Answer("OK");
                 Get<Button>(form, "saveButton").PerformClick();
@@ -130,6 +133,14 @@ namespace ModbusNetworkSimulator.Tests
                 Assert.Equal(new[] { "0", "8" }, MBSim.Default.TimeOutList.Cast<string>());
                 var holdingRegisters = Get<List<List<int>>>(form, "HoldingRegisters");
                 Assert.Equal(new[] { 5, 555 }, holdingRegisters.Select(list => list[4]));
+
+                // A value that no register holds is refused, and the timeout stays as it was.
+                EditCell(registers, 1, "70000");
+                Get<NumericUpDown>(form, "timeoutNumericUpDown").Value = 9;
+                message = Answer("OK");
+                Get<Button>(form, "saveButton").PerformClick();
+                Assert.Equal("Value of the register 1 should be a number from 0 to 65535", message.Value);
+                Assert.Equal(new[] { "0", "8" }, MBSim.Default.TimeOutList.Cast<string>());
             });
         }
 
@@ -236,6 +247,7 @@ namespace ModbusNetworkSimulator.Tests
                 Get<Button>(form, "buttonClearList").PerformClick();
                 Assert.Equal(0, grid.Rows.Count);
                 Assert.Empty(MBSim.Default.PortList);
+                Assert.False(Get<Panel>(form, "configurationpPanel").Enabled);
 
                 Answer("OK", dialog => Fill(dialog, 2, 15202));
                 Get<Button>(form, "buttonAddNewSlave").PerformClick();
